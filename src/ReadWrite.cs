@@ -492,10 +492,9 @@ namespace ShapeReadWrite
 
             PointMdm point = new PointMdm();
 
-            // Coordinates are parsed as float, so they keep single precision even if the file has
-            // more digits. A missing position gives the origin.
-            point.x = (float?)node.Element(strPostion)?.Attribute(strX) ?? 0f;
-            point.y = (float?)node.Element(strPostion)?.Attribute(strY) ?? 0f;
+            // A missing position gives the origin.
+            point.x = (double?)node.Element(strPostion)?.Attribute(strX) ?? 0d;
+            point.y = (double?)node.Element(strPostion)?.Attribute(strY) ?? 0d;
             ppr.Point = point;
 
             return ppr;
