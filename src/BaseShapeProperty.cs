@@ -88,8 +88,9 @@ namespace ShapeReadWrite
         internal override BaseShapeProperty ReadBaseProperty(XElement BasePropertyNode)
         {
             // Reads the base attributes first. The lines below then read this class's own
-            // attributes from the same node.
+            // attributes from the same node; a null node leaves them unchanged too.
             base.ReadBaseProperty(BasePropertyNode);
+            if (BasePropertyNode == null) return this;
             clr = (int?)BasePropertyNode.Attribute("PartClr") ?? unchecked((int)0xFF008000);
             name = (string)BasePropertyNode.Attribute("partName") ?? "";
             // A missing attribute reads as "-1", while a new instance starts at "".

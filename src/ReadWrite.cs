@@ -302,8 +302,8 @@ namespace ShapeReadWrite
             // reading any rows.
             var root = new XElement(
                strTaskSchedule,
-               new XAttribute(strVersion1, nspExtendInfo.Version1),
-               new XAttribute(strVersion2, nspExtendInfo.Version2),
+               new XAttribute(strVersion1, nspExtendInfo.Version1 ?? ""),
+               new XAttribute(strVersion2, nspExtendInfo.Version2 ?? ""),
                new XAttribute(strUnit, (int)nspExtendInfo.nUnit),
                new XAttribute(strShowModel, (int)nspExtendInfo.nShowModel),
                new XAttribute(strShowItemGuid, (Guid)nspExtendInfo.ShowItem),
@@ -379,8 +379,8 @@ namespace ShapeReadWrite
             XDocument Document = new XDocument(new XDeclaration(strDeclarationVersion, strEncoding, strDeclarationStandalone));
             var root = new XElement(
                strRoot,
-               new XAttribute(strVersion1, nspExtendInfo.Version1),
-               new XAttribute(strVersion2, nspExtendInfo.Version2),
+               new XAttribute(strVersion1, nspExtendInfo.Version1 ?? ""),
+               new XAttribute(strVersion2, nspExtendInfo.Version2 ?? ""),
                new XAttribute(strUnit, (int)nspExtendInfo.nUnit),
                new XAttribute(strShowModel, (int)nspExtendInfo.nShowModel),
                new XAttribute(strShowItemGuid, (Guid)nspExtendInfo.ShowItem),
@@ -861,7 +861,7 @@ namespace ShapeReadWrite
             return
             new CutPieceMdm
             {
-                PartName = infoNode.Attribute(strPartName).Value,
+                PartName = (string)infoNode.Attribute(strPartName) ?? string.Empty,
                 IfMirrow = (bool?)infoNode.Attribute(strPartIfMirrow) ?? false,   //20200331修改
                 PartSuplusNum = (int?)infoNode.Attribute(strPartDnNum) ?? 0,
                 TotalNum = (int?)infoNode.Attribute(strPartTotalNum) ?? 0,

@@ -133,6 +133,18 @@ namespace ShapeReadWrite.Tests
         }
 
         [Fact]
+        public void Document_without_versions_part_names_or_property_blocks_opens_and_saves_again()
+        {
+            string path = Path.Combine(dir, "old.nsp");
+            File.WriteAllText(path, "<root unit=\"0\"><CutPieceNode><CutPieceInfo/><shapes/></CutPieceNode><GroupNode><shapes/></GroupNode></root>");
+            var read = rw.ReadShapeBaseMdm(path, out NspExtInfos v)?.ToList();
+
+            Assert.Equal("", Assert.IsType<CutPieceMdm>(read[0]).PartName);
+            Assert.Equal("", Assert.IsType<GroupMdm>(read[1]).ShapeMdmProperty.name);
+            Assert.True(rw.WriteShapeBaseMdm(read, path, v));
+        }
+
+        [Fact]
         public void Task_schedule_saved_and_opened_gives_back_its_rows_and_fails_as_null()
         {
             var rows = new[]
@@ -149,6 +161,7 @@ namespace ShapeReadWrite.Tests
             Assert.Equal(rows.Select(r => (r.Guid, r.PartName, r.FileName, r.Material, r.Thickness, r.Width, r.Height, r.PlanCount, r.WorkCount)),
                 read.Select(r => (r.Guid, r.PartName, r.FileName, r.Material, r.Thickness, r.Width, r.Height, r.PlanCount, r.WorkCount)));
 
+            Assert.True(rw.WriteTaskSchedule(rows, path, new NspExtInfos()));
             Assert.Null(rw.ReadTaskSchedule(Path.Combine(dir, "missing.xml"), out _));
             Assert.Null(rw.ErrStr);
             File.WriteAllText(path, "<TaskSchedule><ItemList/></TaskSchedule>");
