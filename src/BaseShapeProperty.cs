@@ -22,17 +22,17 @@ namespace ShapeReadWrite
         public char note = '1';         //排样图元序号（用于指定源图形序号及组合图形序号）
 
         /// <summary>
-        /// Writes a "CommonProperty" element. Subclasses add attributes to this element, so the
+        /// Writes a ReadWrite.strCommonProperty element. Subclasses add attributes to this element, so the
         /// base attributes always come first.
         /// </summary>
         internal virtual XElement CreateBaseProperty()
         {
-            return new XElement("CommonProperty"
-                , new XAttribute("selected", sele)
-                , new XAttribute("layer", layer)
-                , new XAttribute("tlayer", tlayer)
-                , new XAttribute("tlayerb", tlayerb)
-                , new XAttribute("note", note));
+            return new XElement(ReadWrite.strCommonProperty
+                , new XAttribute(ReadWrite.strSele, sele)
+                , new XAttribute(ReadWrite.strLayer, layer)
+                , new XAttribute(ReadWrite.strTLayer, tlayer)
+                , new XAttribute(ReadWrite.strTLayerB, tlayerb)
+                , new XAttribute(ReadWrite.strNote, note));
         }
 
         /// <summary>
@@ -43,15 +43,15 @@ namespace ShapeReadWrite
         {
             if (BasePropertyNode!=null)
             {
-                sele = (bool?)BasePropertyNode.Attribute("selected") ?? false;
+                sele = (bool?)BasePropertyNode.Attribute(ReadWrite.strSele) ?? false;
                 // Only the first character is kept. An empty attribute gives '\0' through
                 // FirstOrDefault.
-                layer = ((string)BasePropertyNode.Attribute("layer")??"O").FirstOrDefault();
+                layer = ((string)BasePropertyNode.Attribute(ReadWrite.strLayer)??"O").FirstOrDefault();
                 // Read as int, then cast to byte. For example, 300 becomes 44.
-                tlayer = (byte)((int?)BasePropertyNode.Attribute("tlayer") ?? 0);
-                tlayerb = (string)BasePropertyNode.Attribute("tlayerb")??string.Empty;
+                tlayer = (byte)((int?)BasePropertyNode.Attribute(ReadWrite.strTLayer) ?? 0);
+                tlayerb = (string)BasePropertyNode.Attribute(ReadWrite.strTLayerB)??string.Empty;
                 // A missing note reads as '0', while a new instance starts at '1'.
-                note = ((string)BasePropertyNode.Attribute("note")??"0").FirstOrDefault();
+                note = ((string)BasePropertyNode.Attribute(ReadWrite.strNote)??"0").FirstOrDefault();
             }
             return this;
         }
@@ -76,12 +76,12 @@ namespace ShapeReadWrite
         internal override XElement CreateBaseProperty()
         {
             XElement xe = base.CreateBaseProperty();
-            xe.Add(new XAttribute("PartClr", clr));
-            xe.Add(new XAttribute("partName", name));
-            xe.Add(new XAttribute("partNsetInfo", partNsetInfo));
-            xe.Add(new XAttribute("partGuid", guid));
+            xe.Add(new XAttribute(ReadWrite.strPartClr, clr));
+            xe.Add(new XAttribute(ReadWrite.strPartName, name));
+            xe.Add(new XAttribute(ReadWrite.strPartNsetInfo, partNsetInfo));
+            xe.Add(new XAttribute(ReadWrite.strPartGuid, guid));
             // Written as comma-separated GUIDs. A null list writes an empty string.
-            xe.Add(new XAttribute("partEdgeGuids", string.Join(",", EdgeGuids ?? new List<Guid>())));
+            xe.Add(new XAttribute(ReadWrite.strPartEdgeGuids, string.Join(",", EdgeGuids ?? new List<Guid>())));
             return xe;
         }
 
@@ -91,13 +91,13 @@ namespace ShapeReadWrite
             // attributes from the same node; a null node leaves them unchanged too.
             base.ReadBaseProperty(BasePropertyNode);
             if (BasePropertyNode == null) return this;
-            clr = (int?)BasePropertyNode.Attribute("PartClr") ?? unchecked((int)0xFF008000);
-            name = (string)BasePropertyNode.Attribute("partName") ?? "";
+            clr = (int?)BasePropertyNode.Attribute(ReadWrite.strPartClr) ?? unchecked((int)0xFF008000);
+            name = (string)BasePropertyNode.Attribute(ReadWrite.strPartName) ?? "";
             // A missing attribute reads as "-1", while a new instance starts at "".
-            partNsetInfo = (string)BasePropertyNode.Attribute("partNsetInfo") ?? "-1";
-            guid = (Guid?)BasePropertyNode.Attribute("partGuid") ?? Guid.Empty;
+            partNsetInfo = (string)BasePropertyNode.Attribute(ReadWrite.strPartNsetInfo) ?? "-1";
+            guid = (Guid?)BasePropertyNode.Attribute(ReadWrite.strPartGuid) ?? Guid.Empty;
 
-            string guidLst = (string)BasePropertyNode.Attribute("partEdgeGuids") ?? string.Empty;
+            string guidLst = (string)BasePropertyNode.Attribute(ReadWrite.strPartEdgeGuids) ?? string.Empty;
             // An empty or missing list leaves EdgeGuids unchanged, so it can stay null.
             if (!string.IsNullOrWhiteSpace(guidLst))
             {

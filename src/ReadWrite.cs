@@ -925,13 +925,11 @@ namespace ShapeReadWrite
             //Profiles Info
             var ProfilesInfo = new XElement(strPlateProfilesInfo);
             plateNode.Add(ProfilesInfo);
-            // The placement Guid attribute name is written as a literal that equals strGuid. Both
-            // this writer and the reader use the literal.
             elementMdm.LocationInfos?.ForEach(a =>
             {
                 ProfilesInfo.Add(
                         new XElement(strPlateLocationInfos,
-                    new XAttribute("Guid", a.NestElementName),
+                    new XAttribute(strGuid, a.NestElementName),
                     new XAttribute(strGuid1, a.Guid1),
                     new XAttribute(strPlatePartInsertX, a.X),
                     new XAttribute(strPlatePartInsertY, a.Y),
@@ -986,7 +984,7 @@ namespace ShapeReadWrite
                 LocationInfos = elementMdm.Element(strPlateProfilesInfo)?.Elements(strPlateLocationInfos)
                 ?.Select(a => new LocationInfo
                 {
-                    NestElementName = (Guid?)a.Attribute("Guid") ?? Guid.Empty,
+                    NestElementName = (Guid?)a.Attribute(strGuid) ?? Guid.Empty,
                     Guid1 = (Guid?)a.Attribute(strGuid1) == null ? Guid.NewGuid() : ((Guid?)a.Attribute(strGuid1) == Guid.Empty ? Guid.NewGuid() : (Guid)a.Attribute(strGuid1)),
                     X = (double?)a.Attribute(strPlatePartInsertX) ?? 0,
                     Y = (double?)a.Attribute(strPlatePartInsertY) ?? 0,
