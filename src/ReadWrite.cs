@@ -5,8 +5,6 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 
-using ShapeReadWrite;
-
 namespace ShapeReadWrite
 {
     public class ReadWrite
@@ -304,12 +302,12 @@ namespace ShapeReadWrite
                strTaskSchedule,
                new XAttribute(strVersion1, nspExtendInfo.Version1 ?? ""),
                new XAttribute(strVersion2, nspExtendInfo.Version2 ?? ""),
-               new XAttribute(strUnit, (int)nspExtendInfo.nUnit),
-               new XAttribute(strShowModel, (int)nspExtendInfo.nShowModel),
-               new XAttribute(strShowItemGuid, (Guid)nspExtendInfo.ShowItem),
-               new XAttribute(strViewX, (double)nspExtendInfo.viewX),
-               new XAttribute(strViewY, (double)nspExtendInfo.viewY),
-               new XAttribute(strViewScale, (double)nspExtendInfo.viewScale)
+               new XAttribute(strUnit, nspExtendInfo.nUnit),
+               new XAttribute(strShowModel, nspExtendInfo.nShowModel),
+               new XAttribute(strShowItemGuid, nspExtendInfo.ShowItem),
+               new XAttribute(strViewX, nspExtendInfo.viewX),
+               new XAttribute(strViewY, nspExtendInfo.viewY),
+               new XAttribute(strViewScale, nspExtendInfo.viewScale)
                );
 
             TSDocument.Add(root);
@@ -381,12 +379,12 @@ namespace ShapeReadWrite
                strRoot,
                new XAttribute(strVersion1, nspExtendInfo.Version1 ?? ""),
                new XAttribute(strVersion2, nspExtendInfo.Version2 ?? ""),
-               new XAttribute(strUnit, (int)nspExtendInfo.nUnit),
-               new XAttribute(strShowModel, (int)nspExtendInfo.nShowModel),
-               new XAttribute(strShowItemGuid, (Guid)nspExtendInfo.ShowItem),
-               new XAttribute(strViewX, (double)nspExtendInfo.viewX),
-               new XAttribute(strViewY, (double)nspExtendInfo.viewY),
-               new XAttribute(strViewScale, (double)nspExtendInfo.viewScale)
+               new XAttribute(strUnit, nspExtendInfo.nUnit),
+               new XAttribute(strShowModel, nspExtendInfo.nShowModel),
+               new XAttribute(strShowItemGuid, nspExtendInfo.ShowItem),
+               new XAttribute(strViewX, nspExtendInfo.viewX),
+               new XAttribute(strViewY, nspExtendInfo.viewY),
+               new XAttribute(strViewScale, nspExtendInfo.viewScale)
                );
             Document.Add(root);
 
@@ -592,9 +590,9 @@ namespace ShapeReadWrite
                 new XAttribute(strPolylineOffsetDis, ply.offsetDis),
                 new XAttribute(strPolylineOffsetType, ply.offsetType),
                 new XAttribute(strPolylineOffsetAngleType, ply.offsetAngleType),
-                new XAttribute(strPolylineWeilianLength, (double)ply.weilianlength),
+                new XAttribute(strPolylineWeilianLength, ply.weilianlength),
                 new XAttribute(strPolylineOverburnLength, ply.overburnLength),
-                new XAttribute(strPolylineMaxProtectAngle, (double)ply.maxProtectedAng),
+                new XAttribute(strPolylineMaxProtectAngle, ply.maxProtectedAng),
                 new XAttribute(strPolylineOutsideType, ply.outsideType),
                 new XAttribute(strPolylineOutsideLength, ply.outsideLength),
                 new XAttribute(strPolylineIsWeiLianPL, ply.isWeilianPl),
@@ -816,7 +814,7 @@ namespace ShapeReadWrite
                     strCutPieceInfo,
                     new XAttribute(strGuid, cutPieceMdm.Guid),
                     new XAttribute(strGuid1, cutPieceMdm.Guid1),  //20191217
-                    new XAttribute(strPartIfMirrow, (bool?)cutPieceMdm?.IfMirrow ?? false),
+                    new XAttribute(strPartIfMirrow, cutPieceMdm.IfMirrow),
                     new XAttribute(strPartName, cutPieceMdm.PartName ?? string.Empty),   //20200331
                     new XAttribute(strPartDnNum, cutPieceMdm.PartSuplusNum),
                     new XAttribute(strPartTotalNum, cutPieceMdm.TotalNum),
@@ -904,7 +902,7 @@ namespace ShapeReadWrite
                     new XAttribute(strPlateTotalNum, elementMdm.PlateTotalNum),
                     new XAttribute(strPlateWidth, elementMdm.PlateWidth),
                     new XAttribute(strPlateHeight, elementMdm.PlateLength),
-                    new XAttribute(strPlateUtilizationRate, (double)elementMdm.UtilizationRate),
+                    new XAttribute(strPlateUtilizationRate, elementMdm.UtilizationRate),
                     new XAttribute(strPlatePlateGrade, elementMdm.PlateGrade)
                     ));
 
