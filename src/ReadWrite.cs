@@ -554,10 +554,9 @@ namespace ShapeReadWrite
 
         public EllipseMdm ReadElliNode(XElement parent)
         {
-            BaseShapeProperty baseShapeProper = new BaseShapeProperty().ReadBaseProperty(parent.Element(strCommonProperty));
             EllipseMdm ellipseMdm = new EllipseMdm
             {
-                ShapeMdmProperty = baseShapeProper
+                ShapeMdmProperty = new BaseShapeProperty().ReadBaseProperty(parent.Element(strCommonProperty))
             };
             ellipseMdm.CenterP = new PointMdm((double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseXPos) ?? 0d,
                 (double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseYPos) ?? 0d);
@@ -657,12 +656,11 @@ namespace ShapeReadWrite
             // The polyline's own settings live on the shared CommonProperty element, so both the
             // base property read and the extra attributes come from baseElement.
             XElement baseElement = node.Element(strCommonProperty);
-            BaseShapeProperty baseShapeProper = new BaseShapeProperty().ReadBaseProperty(baseElement);
 
             // 其他属性
             PlyMdm plyMdm = new PlyMdm
             {
-                ShapeMdmProperty = baseShapeProper,
+                ShapeMdmProperty = new BaseShapeProperty().ReadBaseProperty(baseElement),
                 offsetDis = (float?)baseElement.Attribute(strPolylineOffsetDis) ?? 0f,
                 offsetType = (int?)baseElement.Attribute(strPolylineOffsetType) ?? 0,
                 offsetAngleType = (int?)baseElement.Attribute(strPolylineOffsetAngleType) ?? 0,
@@ -741,11 +739,9 @@ namespace ShapeReadWrite
         /// </summary>
         public PartMdm ReadPartNode(XElement node)
         {
-            BaseShapePropertyEx baseShapeMdmProperty = new BaseShapePropertyEx().ReadBaseProperty(node.Element(strCommonProperty)) as BaseShapePropertyEx;
-
             return new PartMdm
             {
-                ShapeMdmProperty = baseShapeMdmProperty,
+                ShapeMdmProperty = new BaseShapePropertyEx().ReadBaseProperty(node.Element(strCommonProperty)) as BaseShapePropertyEx,
                 Shapes = node.Element(strPartShapes).Elements().Select(a => ReadNode(a)).OfType<IOShapeBase>().ToList()
             };
         }
@@ -768,11 +764,9 @@ namespace ShapeReadWrite
         /// </summary>
         public GroupMdm ReadGroupNode(XElement node)
         {
-            BaseShapePropertyEx baseShapeMdmProperty = new BaseShapePropertyEx().ReadBaseProperty(node.Element(strCommonProperty)) as BaseShapePropertyEx;
-
             return new GroupMdm
             {
-                ShapeMdmProperty = baseShapeMdmProperty,
+                ShapeMdmProperty = new BaseShapePropertyEx().ReadBaseProperty(node.Element(strCommonProperty)) as BaseShapePropertyEx,
                 Shapes = node.Element(strPartShapes).Elements().Select(a => ReadNode(a)).OfType<IOShapeBase>().ToList()
             };
         }
@@ -792,11 +786,9 @@ namespace ShapeReadWrite
 
         public ComLMdm ReadComLNode(XElement node)
         {
-            BaseShapePropertyEx baseShapeMdmProperty = new BaseShapePropertyEx().ReadBaseProperty(node.Element(strCommonProperty)) as BaseShapePropertyEx;
-
             return new ComLMdm
             {
-                ShapeMdmProperty = baseShapeMdmProperty,
+                ShapeMdmProperty = new BaseShapePropertyEx().ReadBaseProperty(node.Element(strCommonProperty)) as BaseShapePropertyEx,
                 Shapes = node.Element(strPartShapes).Elements().Select(a => ReadNode(a)).OfType<IOShapeBase>().ToList()
             };
         }
