@@ -104,11 +104,11 @@ namespace ShapeReadWrite
                 EdgeGuids = new List<Guid>();
                 foreach (var g in guidLst.Split(','))
                 {
-                    Guid edgeGroup;
+                    Guid edgeGuid;
                     // Entries that fail to parse are dropped. For example, "a,{valid}" yields one
                     // GUID.
-                    if (Guid.TryParse(g, out edgeGroup))
-                        EdgeGuids.Add(edgeGroup);
+                    if (Guid.TryParse(g, out edgeGuid))
+                        EdgeGuids.Add(edgeGuid);
                 }
             }
 

@@ -552,19 +552,19 @@ namespace ShapeReadWrite
             return baseNode;
         }
 
-        public EllipseMdm ReadElliNode(XElement parent)
+        public EllipseMdm ReadElliNode(XElement node)
         {
             EllipseMdm ellipseMdm = new EllipseMdm
             {
-                ShapeMdmProperty = new BaseShapeProperty().ReadBaseProperty(parent.Element(strCommonProperty))
+                ShapeMdmProperty = new BaseShapeProperty().ReadBaseProperty(node.Element(strCommonProperty))
             };
-            ellipseMdm.CenterP = new PointMdm((double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseXPos) ?? 0d,
-                (double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseYPos) ?? 0d);
+            ellipseMdm.CenterP = new PointMdm((double?)node.Element(strEllipseInfos)?.Attribute(strEllipseXPos) ?? 0d,
+                (double?)node.Element(strEllipseInfos)?.Attribute(strEllipseYPos) ?? 0d);
             // A missing axis defaults to 0.1 so the ellipse is never zero-sized. A missing
             // rotation defaults to 0.
-            ellipseMdm.MajorAxis = (double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseLongR) ?? 0.1d;
-            ellipseMdm.MinorAxis = (double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseShortR) ?? 0.1d;
-            ellipseMdm.Rotation = (double?)parent.Element(strEllipseInfos)?.Attribute(strEllipseRotation) ?? 0d;
+            ellipseMdm.MajorAxis = (double?)node.Element(strEllipseInfos)?.Attribute(strEllipseLongR) ?? 0.1d;
+            ellipseMdm.MinorAxis = (double?)node.Element(strEllipseInfos)?.Attribute(strEllipseShortR) ?? 0.1d;
+            ellipseMdm.Rotation = (double?)node.Element(strEllipseInfos)?.Attribute(strEllipseRotation) ?? 0d;
             return ellipseMdm;
         }
 
@@ -581,7 +581,7 @@ namespace ShapeReadWrite
 
             polyNode.Add(ply.ShapeMdmProperty.CreateBaseProperty());
 
-            #region PListAndBulg_  CommonProperty
+            #region CommonProperty
             // The polyline's own settings are appended as extra attributes on the CommonProperty
             // element created just above. ReadPlyNode reads them back from that same element, so
             // both sides must stay in step.
@@ -625,12 +625,12 @@ namespace ShapeReadWrite
 
             #endregion
 
-            var pl_PListAndBulg_s = new XElement(strPolylinePListAndBulges);
-            polyNode.Add(pl_PListAndBulg_s);
+            var pListAndBulges = new XElement(strPolylinePListAndBulges);
+            polyNode.Add(pListAndBulges);
             // Same vertex layout as CreatePlySpNode: one bulge per point, padded with 0 when Buls
             // is shorter.
             for (int i = 0; i < ply.PList.Count; i++)
-                pl_PListAndBulg_s.Add(new XElement(strPolylineEndNodeName,
+                pListAndBulges.Add(new XElement(strPolylineEndNodeName,
                     new XAttribute(strX, ply.PList[i].x),
                     new XAttribute(strY, ply.PList[i].y),
                     new XAttribute(strBulge, ply.Buls.ElementAtOrDefault(i))));
@@ -641,8 +641,8 @@ namespace ShapeReadWrite
             // type leaves it empty and reads back as null.
             var originShapes = new XElement(strPolylineOriginShape);
             polyNode.Add(originShapes);
-            if (ply.OriginShape is CirMdm CirMdm) originShapes.Add(CreateCirNode(CirMdm));
-            else if (ply.OriginShape is EllipseMdm EllipseMdm) originShapes.Add(CreateElliNode(EllipseMdm));
+            if (ply.OriginShape is CirMdm circle) originShapes.Add(CreateCirNode(circle));
+            else if (ply.OriginShape is EllipseMdm ellipse) originShapes.Add(CreateElliNode(ellipse));
 
             // CreatePlySpNode accepts a null OffsetMe and writes an empty element.
             polyNode.Add(CreatePlySpNode(ply.OffsetMe));
@@ -724,12 +724,12 @@ namespace ShapeReadWrite
 
         #region    PartMdmNode
 
-        public XElement CreatePartNode(PartMdm groupMdm)
+        public XElement CreatePartNode(PartMdm partMdm)
         {
             return new XElement(strPartNode,
-                groupMdm.ShapeMdmProperty.CreateBaseProperty(),
+                partMdm.ShapeMdmProperty.CreateBaseProperty(),
                 new XElement(strPartShapes,
-                    groupMdm.Shapes.Select(a => CreateNode(a)).OfType<XElement>().ToList())
+                    partMdm.Shapes.Select(a => CreateNode(a)).OfType<XElement>().ToList())
                     );
         }
         /// <summary>
@@ -879,28 +879,28 @@ namespace ShapeReadWrite
         /// PlateProcessedNum is stored under the PlateNum name and PlateLength under Height. The
         /// reader uses the same pairing.
         /// </summary>
-        public XElement CreatePlateNode(PlateMdm elementMdm)
+        public XElement CreatePlateNode(PlateMdm plateMdm)
         {
             XElement plateNode = new XElement(strPlateNode,
 
                     new XElement(
                     //Plate Info
                     strPlateNodeInfo,
-                    new XAttribute(strGuid, elementMdm.Guid),
-                    new XAttribute(strGuid00, elementMdm.Guid_00),
-                    new XAttribute(strPlateName, elementMdm.PlateName),
-                    new XAttribute(strPlateIsRectangle, elementMdm.IsRectangle),
-                    new XAttribute(strPlateSurplusNum, elementMdm.PlateProcessedNum),
-                    new XAttribute(strPlateTotalNum, elementMdm.PlateTotalNum),
-                    new XAttribute(strPlateWidth, elementMdm.PlateWidth),
-                    new XAttribute(strPlateHeight, elementMdm.PlateLength),
-                    new XAttribute(strPlateUtilizationRate, elementMdm.UtilizationRate),
-                    new XAttribute(strPlatePlateGrade, elementMdm.PlateGrade)
+                    new XAttribute(strGuid, plateMdm.Guid),
+                    new XAttribute(strGuid00, plateMdm.Guid_00),
+                    new XAttribute(strPlateName, plateMdm.PlateName),
+                    new XAttribute(strPlateIsRectangle, plateMdm.IsRectangle),
+                    new XAttribute(strPlateSurplusNum, plateMdm.PlateProcessedNum),
+                    new XAttribute(strPlateTotalNum, plateMdm.PlateTotalNum),
+                    new XAttribute(strPlateWidth, plateMdm.PlateWidth),
+                    new XAttribute(strPlateHeight, plateMdm.PlateLength),
+                    new XAttribute(strPlateUtilizationRate, plateMdm.UtilizationRate),
+                    new XAttribute(strPlatePlateGrade, plateMdm.PlateGrade)
                     ));
 
             // PartInfo
             XElement shapesNode = new XElement(strPartShapes);
-            elementMdm.Shapes?.ForEach(a =>
+            plateMdm.Shapes?.ForEach(a =>
             {
                 var ele = CreateNode(a);
                 if (ele != null)
@@ -915,7 +915,7 @@ namespace ShapeReadWrite
             //Profiles Info
             var ProfilesInfo = new XElement(strPlateProfilesInfo);
             plateNode.Add(ProfilesInfo);
-            elementMdm.LocationInfos?.ForEach(a =>
+            plateMdm.LocationInfos?.ForEach(a =>
             {
                 ProfilesInfo.Add(
                         new XElement(strPlateLocationInfos,
@@ -931,7 +931,7 @@ namespace ShapeReadWrite
             plateNode.Add(BoardPnts);
             // Each inner list becomes its own PlateBoardPnt1s element, so the grouping of board
             // points into separate outlines survives the round trip.
-            elementMdm.BoardPnts?.ForEach(a =>
+            plateMdm.BoardPnts?.ForEach(a =>
             {
                 var nPnt1s = new XElement(strPlateBoardPnt1s);
                 BoardPnts.Add(nPnt1s);
@@ -953,25 +953,25 @@ namespace ShapeReadWrite
         /// null checks. Profiles and board points are optional: missing profiles give an empty
         /// list, and missing board points leave BoardPnts null.
         /// </summary>
-        public PlateMdm ReadPlateNode(XElement elementMdm)
+        public PlateMdm ReadPlateNode(XElement node)
         {
             PlateMdm plateMdm = new PlateMdm()
             {
                 // 板件属性
-                Guid = (Guid?)elementMdm.Element(strPlateNodeInfo).Attribute(strGuid) ?? Guid.Empty,
-                Guid_00 = (Guid?)elementMdm.Element(strPlateNodeInfo).Attribute(strGuid00) ?? Guid.NewGuid(),
-                PlateName = (string)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateName) ?? string.Empty,
-                IsRectangle = (bool?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateIsRectangle) ?? true,
-                PlateProcessedNum = (uint?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateSurplusNum) ?? 0,
-                PlateTotalNum = (uint?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateTotalNum) ?? 1,
-                PlateWidth = (double?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateWidth) ?? 1500d,
-                PlateLength = (double?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateHeight) ?? 1500d,
-                UtilizationRate = (double?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlateUtilizationRate) ?? 0,
-                PlateGrade = (int?)elementMdm.Element(strPlateNodeInfo).Attribute(strPlatePlateGrade) ?? 2,
+                Guid = (Guid?)node.Element(strPlateNodeInfo).Attribute(strGuid) ?? Guid.Empty,
+                Guid_00 = (Guid?)node.Element(strPlateNodeInfo).Attribute(strGuid00) ?? Guid.NewGuid(),
+                PlateName = (string)node.Element(strPlateNodeInfo).Attribute(strPlateName) ?? string.Empty,
+                IsRectangle = (bool?)node.Element(strPlateNodeInfo).Attribute(strPlateIsRectangle) ?? true,
+                PlateProcessedNum = (uint?)node.Element(strPlateNodeInfo).Attribute(strPlateSurplusNum) ?? 0,
+                PlateTotalNum = (uint?)node.Element(strPlateNodeInfo).Attribute(strPlateTotalNum) ?? 1,
+                PlateWidth = (double?)node.Element(strPlateNodeInfo).Attribute(strPlateWidth) ?? 1500d,
+                PlateLength = (double?)node.Element(strPlateNodeInfo).Attribute(strPlateHeight) ?? 1500d,
+                UtilizationRate = (double?)node.Element(strPlateNodeInfo).Attribute(strPlateUtilizationRate) ?? 0,
+                PlateGrade = (int?)node.Element(strPlateNodeInfo).Attribute(strPlatePlateGrade) ?? 2,
 
-                Shapes = elementMdm.Element(strPartShapes).Elements()
+                Shapes = node.Element(strPartShapes).Elements()
                 ?.Select(a => ReadNode(a)).OfType<IOShapeBase>().ToList() ?? new List<IOShapeBase>(),  //图形
-                LocationInfos = elementMdm.Element(strPlateProfilesInfo)?.Elements(strPlateLocationInfos)
+                LocationInfos = node.Element(strPlateProfilesInfo)?.Elements(strPlateLocationInfos)
                 ?.Select(a => new LocationInfo
                 {
                     NestElementName = (Guid?)a.Attribute(strGuid) ?? Guid.Empty,
@@ -981,7 +981,7 @@ namespace ShapeReadWrite
                     RotateAngle = (double?)a.Attribute(strPlatePartInsertAngles) ?? (Math.PI * 90 / 180),
                     Mirrow = (bool?)a.Attribute(strPlateIfMirror) ?? false
                 })?.ToList() ?? new List<LocationInfo>(),
-                BoardPnts = elementMdm.Element(strPlateBoardPnts)
+                BoardPnts = node.Element(strPlateBoardPnts)
                 ?.Elements(strPlateBoardPnt1s)?.Select(a => a?.Elements(strPlateBoardPnt)?
                 .Select(b => new BoardPnt { X = (double?)b.Attribute(strX) ?? 0, Y = (double?)b.Attribute(strY) ?? 0, Bul = (float?)b.Attribute(strBulge) ?? 0 })?.ToList())?.ToList(),
             };
@@ -1042,13 +1042,13 @@ namespace ShapeReadWrite
         /// </summary>
         public XElement CreateNode(IOShapeBase a)
         {
-            if (a is PointProMdm pointMdm)  return CreatePntProNode(pointMdm);
+            if (a is PointProMdm pointProMdm)  return CreatePntProNode(pointProMdm);
             if (a is PlyMdm plyMdm)  return CreatePlyNode(plyMdm);
             else if (a is CirMdm cirMdm) return CreateCirNode(cirMdm);
             else if (a is EllipseMdm elliMdm) return CreateElliNode(elliMdm);
-            else if (a is FlightCutMdm plyCutMdm) return CreateFlightCutNode(plyCutMdm);
-            else if (a is PartMdm groupMdm) return CreatePartNode(groupMdm);
-            else if (a is GroupMdm mGroupMdm) return CreateGroupNode(mGroupMdm);
+            else if (a is FlightCutMdm flightCutMdm) return CreateFlightCutNode(flightCutMdm);
+            else if (a is PartMdm partMdm) return CreatePartNode(partMdm);
+            else if (a is GroupMdm groupMdm) return CreateGroupNode(groupMdm);
             else if (a is ComLMdm comLMdm) return CreateComLNode(comLMdm);
             else if (a is CutPieceMdm cutPieceMdm) return CreateCutPieceNode(cutPieceMdm);
             else if (a is PlateMdm plateMdm) return CreatePlateNode(plateMdm);
