@@ -22,7 +22,7 @@ namespace ShapeReadWrite
         public char note = '1';         //排样图元序号（用于指定源图形序号及组合图形序号）
 
         /// <summary>
-        /// Writes a ReadWrite.strCommonProperty element. Subclasses add attributes to this element, so the
+        /// Writes a "CommonProperty" element. Subclasses add attributes to this element, so the
         /// base attributes always come first.
         /// </summary>
         internal virtual XElement CreateBaseProperty()
